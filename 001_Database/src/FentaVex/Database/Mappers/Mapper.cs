@@ -1,0 +1,7 @@
+namespace FentaVex.Mappers
+{
+    public interface Mapper<S, D>
+    {
+        D Map(S s);
+    }
+}

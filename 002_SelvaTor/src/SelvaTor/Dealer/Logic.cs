@@ -1,0 +1,10 @@
+namespace SelvaTor.Dealer
+{
+  public class Logic
+  {
+    public Dealer Get()
+    {
+      return new Dealer();
+    }
+  }
+}
