@@ -1,0 +1,58 @@
+using Xunit;
+
+namespace SelvaTor.Tests
+{
+  public class LookupTests
+  {
+    [Fact]
+    public void TicketById()
+    {
+      var logic = Database.Open(() => new Ticket.Logic());
+
+      var ticket = logic.Get(101);
+      Assert.Equal("T-1001", ticket.Number);
+      Assert.Equal("Copier jams on tray 2", ticket.Description);
+    }
+
+    [Fact]
+    public void UnknownTicketIsEmpty()
+    {
+      var ticket = Database.Open(() => new Ticket.Logic()).Get(999);
+
+      Assert.Equal(0, ticket.Id);
+      Assert.False(ticket.IsValid());
+    }
+
+    [Fact]
+    public void EquipmentByIdNumberAndTicketNumber()
+    {
+      var equipment = Database.Open(() => new Equipment.Logic()).Get(10);
+      Assert.Equal("E-10", equipment.Number);
+      Assert.Equal("SN-AAA", equipment.SerialNumber);
+      Assert.Equal("Canon", equipment.Make);
+      Assert.Equal("imageRUNNER C5550", equipment.Model);
+
+      Assert.Equal(11, Database.Open(() => new Equipment.Logic()).Get("E-11").Id);
+      Assert.Equal(11, Database.Open(() => new Equipment.Logic()).GetForTicketNumber("T-1001").Id);
+    }
+
+    [Fact]
+    public void TechnicianByIdNumberAndTicketNumber()
+    {
+      var technician = Database.Open(() => new Technician.Logic()).Get(7);
+      Assert.Equal("A-7", technician.Number);
+      Assert.Equal("pat@dealer.example", technician.EmailAddress);
+      Assert.Equal("Pat Doe", technician.NamePreferred);
+
+      Assert.Equal(7, Database.Open(() => new Technician.Logic()).Get("A-7").Id);
+      Assert.Equal(7, Database.Open(() => new Technician.Logic()).GetForTicketNumber("T-1002").Id);
+    }
+
+    [Fact]
+    public void InactiveTechnicianOrAgentIsNotFound()
+    {
+      Assert.False(Database.Open(() => new Technician.Logic()).Get(8).IsValid());
+      Assert.False(Database.Open(() => new Technician.Logic()).GetForTicketNumber("T-1001").IsValid());
+    }
+  }
+}
