@@ -34,6 +34,7 @@ namespace SelvaTor.Tests
 
       Assert.Equal(11, Database.Open(() => new Equipment.Logic()).Get("E-11").Id);
       Assert.Equal(11, Database.Open(() => new Equipment.Logic()).GetForTicketNumber("T-1001").Id);
+      Assert.Equal(11, Database.Open(() => new Equipment.Logic()).GetForSerialNumber("SN-BBB").Id);
     }
 
     [Fact]

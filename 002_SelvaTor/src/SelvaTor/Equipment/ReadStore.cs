@@ -41,6 +41,18 @@ select EquipmentID     as Id,
 
   where EquipmentNumber = @number
 ";
+    private const string GET_FOR_SERIAL_NUMBER = @"
+select EquipmentID     as Id,
+       EquipmentNumber as Number,
+       SerialNumber    as SerialNumber,
+       mk.Make         as Make,
+       ml.Model        as Model
+  from SCEquipments e
+    join ICModels ml on ml.ModelID = e.ModelID
+    join ICMakes mk  on mk.MakeID = ml.MakeID
+
+  where SerialNumber = @number
+";
     private const string GET_FOR_TICKET_ID = @"
 select EquipmentID     as Id,
        EquipmentNumber as Number,
@@ -82,6 +94,11 @@ select EquipmentID     as Id,
     public override System.Collections.Generic.List<EquipmentEntity> Get(string number)
     {
      return GetForNumber(GET_FOR_NUMBER, number);
+    }
+
+    public System.Collections.Generic.List<EquipmentEntity> GetForSerialNumber(string number)
+    {
+      return GetForNumber(GET_FOR_SERIAL_NUMBER, number);
     }
 
     public System.Collections.Generic.List<EquipmentEntity> GetForTicketId(int id)
