@@ -2,6 +2,10 @@ using System;
 using System.IO;
 using System.Web;
 using System.Web.SessionState;
+using Xunit;
+
+// HttpContext.Current is set and cleared around each Logic: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace SelvaTor.Tests
 {
