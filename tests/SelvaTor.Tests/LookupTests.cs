@@ -47,6 +47,7 @@ namespace SelvaTor.Tests
 
       Assert.Equal(7, Database.Open(() => new Technician.Logic()).Get("A-7").Id);
       Assert.Equal(7, Database.Open(() => new Technician.Logic()).GetForTicketNumber("T-1002").Id);
+      Assert.Equal(7, Database.Open(() => new Technician.Logic()).GetForEquipmentNumber("E-10").Id);
     }
 
     [Fact]

@@ -61,6 +61,20 @@ select TechnicianID as Id,
 
   where AgentID = (select TechnicianID from SCCalls where CallID = @id)
 ";
+    private const string GET_FOR_EQUIPMENT_NUMBER = @"
+select TechnicianID as Id,
+       AgentNumber as Number,
+       Email as Email,
+       PrefFullName as Moniker
+  from SCTechnicians t
+    join SHAgents a on a.AgentID = t.TechnicianID
+                       and t.Active = 1
+                       and a.Active = 1
+    join PREmployees e on e.EmployeeID = t.TechnicianID
+                          and e.Active = 1
+
+  where AgentID = (select TechnicianID from SCEquipments where EquipmentNumber = @number)
+";
     private const string GET_FOR_TICKET_NUMBER = @"
 select TechnicianID as Id,
        AgentNumber as Number,
@@ -92,6 +106,11 @@ select TechnicianID as Id,
     public override System.Collections.Generic.List<TechnicianEntity> Get(string number)
     {
      return GetForNumber(GET_FOR_NUMBER, number);
+    }
+
+    public System.Collections.Generic.List<TechnicianEntity> GetForEquipmentNumber(string number)
+    {
+      return GetForNumber(GET_FOR_EQUIPMENT_NUMBER, number);
     }
 
     public System.Collections.Generic.List<TechnicianEntity> GetForTicketId(int id)
