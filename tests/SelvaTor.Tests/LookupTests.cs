@@ -24,37 +24,43 @@ namespace SelvaTor.Tests
     }
 
     [Fact]
-    public void EquipmentByIdNumberAndTicketNumber()
+    public void EquipmentByIdNumberSerialNumberAndTicketNumberThroughOneLogic()
     {
-      var equipment = Database.Open(() => new Equipment.Logic()).Get(10);
+      var logic = Database.Open(() => new Equipment.Logic());
+
+      var equipment = logic.Get(10);
       Assert.Equal("E-10", equipment.Number);
       Assert.Equal("SN-AAA", equipment.SerialNumber);
       Assert.Equal("Canon", equipment.Make);
       Assert.Equal("imageRUNNER C5550", equipment.Model);
 
-      Assert.Equal(11, Database.Open(() => new Equipment.Logic()).Get("E-11").Id);
-      Assert.Equal(11, Database.Open(() => new Equipment.Logic()).GetForTicketNumber("T-1001").Id);
-      Assert.Equal(11, Database.Open(() => new Equipment.Logic()).GetForSerialNumber("SN-BBB").Id);
+      Assert.Equal(11, logic.Get("E-11").Id);
+      Assert.Equal(11, logic.GetForTicketNumber("T-1001").Id);
+      Assert.Equal(11, logic.GetForSerialNumber("SN-BBB").Id);
     }
 
     [Fact]
-    public void TechnicianByIdNumberAndTicketNumber()
+    public void TechnicianByIdNumberEquipmentNumberAndTicketNumberThroughOneLogic()
     {
-      var technician = Database.Open(() => new Technician.Logic()).Get(7);
+      var logic = Database.Open(() => new Technician.Logic());
+
+      var technician = logic.Get(7);
       Assert.Equal("A-7", technician.Number);
       Assert.Equal("pat@dealer.example", technician.EmailAddress);
       Assert.Equal("Pat Doe", technician.NamePreferred);
 
-      Assert.Equal(7, Database.Open(() => new Technician.Logic()).Get("A-7").Id);
-      Assert.Equal(7, Database.Open(() => new Technician.Logic()).GetForTicketNumber("T-1002").Id);
-      Assert.Equal(7, Database.Open(() => new Technician.Logic()).GetForEquipmentNumber("E-10").Id);
+      Assert.Equal(7, logic.Get("A-7").Id);
+      Assert.Equal(7, logic.GetForTicketNumber("T-1002").Id);
+      Assert.Equal(7, logic.GetForEquipmentNumber("E-10").Id);
     }
 
     [Fact]
     public void InactiveTechnicianOrAgentIsNotFound()
     {
-      Assert.False(Database.Open(() => new Technician.Logic()).Get(8).IsValid());
-      Assert.False(Database.Open(() => new Technician.Logic()).GetForTicketNumber("T-1001").IsValid());
+      var logic = Database.Open(() => new Technician.Logic());
+
+      Assert.False(logic.Get(8).IsValid());
+      Assert.False(logic.GetForTicketNumber("T-1001").IsValid());
     }
   }
 }

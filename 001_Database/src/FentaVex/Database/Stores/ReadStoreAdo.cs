@@ -59,12 +59,19 @@ namespace FentaVex.Stores
 
             List<T> results = null;
             Connection.Open();
-            using (var cmd = Connection.CreateCommand())
+            try
             {
-                ps.ForEach(p => cmd.Parameters.Add(p));
-                cmd.CommandText = selectStatement;
-                cmd.CommandType = CommandType.Text;
-                results = ReadAndMap(cmd, Mapper);
+                using (var cmd = Connection.CreateCommand())
+                {
+                    ps.ForEach(p => cmd.Parameters.Add(p));
+                    cmd.CommandText = selectStatement;
+                    cmd.CommandType = CommandType.Text;
+                    results = ReadAndMap(cmd, Mapper);
+                }
+            }
+            finally
+            {
+                Connection.Close();
             }
             return results;
         }
