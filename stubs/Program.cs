@@ -1,8 +1,24 @@
 // Starts the stand-ins of stubs/ (not the real services); each file says what it stands in for.
-// Arguments: the SQL files to load, then --SqlUser=… --SqlPassword=… (settings may also come from the environment).
-var sqlFiles = args.Where(a => a.EndsWith(".sql")).ToArray();
-string Setting(string name) =>
-  args.Where(a => a.StartsWith($"--{name}=")).Select(a => a.Substring(name.Length + 3)).FirstOrDefault()
-  ?? Environment.GetEnvironmentVariable(name) ?? "";
+// Arguments: the SQL files to load, then the settings as --Name=value (or from the environment): SqlUser, SqlPassword,
+// CertificateFile, CertificateKeyFile (PEM, for HTTPS on 127.0.0.1:443), DealerGatewayAuthKey, DealerGatewayAuthSecret.
+using System.Net;
+using System.Security.Cryptography.X509Certificates;
 
-await new SqlServerStandIn(sqlFiles, Setting("SqlUser"), Setting("SqlPassword")).Run();
+var sqlFiles = args.Where(a => a.EndsWith(".sql")).ToArray();
+var builder = WebApplication.CreateBuilder(args.Except(sqlFiles).ToArray());
+var settings = builder.Configuration;
+builder.Logging.SetMinimumLevel(LogLevel.Warning);
+builder.WebHost.ConfigureKestrel(k => k.Listen(IPAddress.Loopback, 443, l => l.UseHttps(
+  X509Certificate2.CreateFromPemFile(settings["CertificateFile"]!, settings["CertificateKeyFile"])
+)));
+
+var app = builder.Build();
+app.Use(async (context, next) =>
+{
+  await next();
+  Console.WriteLine($"https: {context.Request.Method} {context.Request.Path} {context.Response.StatusCode}");
+});
+DealerGatewayStandIn.Map(app, settings["DealerGatewayAuthKey"]!, settings["DealerGatewayAuthSecret"]!);
+
+var sql = new SqlServerStandIn(sqlFiles, settings["SqlUser"]!, settings["SqlPassword"]!);
+await await Task.WhenAny(sql.Run(), app.RunAsync());

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using Xunit;
 
 namespace SelvaTor.Tests
@@ -21,6 +22,18 @@ namespace SelvaTor.Tests
 
       Assert.Equal(0, ticket.Id);
       Assert.False(ticket.IsValid());
+    }
+
+    [Fact]
+    public async Task TicketByNumberWithItsOwnUrlFromTheGateway()
+    {
+      var logic = Database.Open(() => new Ticket.Logic());
+
+      var ticket = await logic.Get("T-1001");
+      Assert.Equal("Copier jams on tray 2", ticket.Description);
+      Assert.Equal("https://localhost/apis/v1/services/servicetickets/accounts/D100/tickets/T-1001", ticket.SelfUrl);
+
+      Assert.False((await logic.Get("")).IsValid());
     }
 
     [Fact]
