@@ -1,6 +1,7 @@
 // Starts the stand-ins of stubs/ (not the real services); each file says what it stands in for.
 // Arguments: the SQL files to load, then the settings as --Name=value (or from the environment): SqlUser, SqlPassword,
-// CertificateFile, CertificateKeyFile (PEM, for HTTPS on 127.0.0.1:443), DealerGatewayAuthKey, DealerGatewayAuthSecret.
+// CertificateFile, CertificateKeyFile (PEM, for HTTPS on 127.0.0.1:443), DealerGatewayAuthKey, DealerGatewayAuthSecret,
+// RemoteTechApiKey, RemoteTechApiSecret.
 using System.Net;
 using System.Security.Cryptography.X509Certificates;
 
@@ -19,6 +20,7 @@ app.Use(async (context, next) =>
   Console.WriteLine($"https: {context.Request.Method} {context.Request.Path} {context.Response.StatusCode}");
 });
 DealerGatewayStandIn.Map(app, settings["DealerGatewayAuthKey"]!, settings["DealerGatewayAuthSecret"]!);
+RemoteTechAuthStandIn.Map(app, settings["RemoteTechApiKey"]!, settings["RemoteTechApiSecret"]!);
 
 var sql = new SqlServerStandIn(sqlFiles, settings["SqlUser"]!, settings["SqlPassword"]!);
 await await Task.WhenAny(sql.Run(), app.RunAsync());
