@@ -6,22 +6,17 @@ namespace SelvaTor.Tests
   public class LookupTests
   {
     [Fact]
-    public void TicketById()
+    public void TicketByIdOrEmptyForAnUnknownId()
     {
       var logic = Database.Open(() => new Ticket.Logic());
 
       var ticket = logic.Get(101);
       Assert.Equal("T-1001", ticket.Number);
       Assert.Equal("Copier jams on tray 2", ticket.Description);
-    }
 
-    [Fact]
-    public void UnknownTicketIsEmpty()
-    {
-      var ticket = Database.Open(() => new Ticket.Logic()).Get(999);
-
-      Assert.Equal(0, ticket.Id);
-      Assert.False(ticket.IsValid());
+      var unknown = logic.Get(999);
+      Assert.Equal(0, unknown.Id);
+      Assert.False(unknown.IsValid());
     }
 
     [Fact]
