@@ -14,6 +14,7 @@ namespace SelvaTor.Tests
       var client = new CanonAuthClient(new Uri(endpoint), "remote-key", secret);
       client.AddAuthFactor(CanonAuthClient.FactorSerialNumber, "SN-AAA");
       client.AddAuthFactor(CanonAuthClient.FactorDealerNumber, "D100");
+      client.AddAuthFactor(CanonAuthClient.FactorTechNamePreferred, "Pat \"PD\" Doe");
       client.AddAuthFactor(CanonAuthClient.FactorAppPath, "remote/app");
       client.AddAuthFactor(CanonAuthClient.FactorAppQuery, "session=");
       return client;

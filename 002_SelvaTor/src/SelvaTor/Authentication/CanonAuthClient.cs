@@ -7,6 +7,7 @@ using System.Net.Http;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
+using System.Web;
 using Newtonsoft.Json;
 
 namespace SelvaTor.Authentication
@@ -181,12 +182,12 @@ namespace SelvaTor.Authentication
       return new StringContent(
         string.Format(
           JsonBodyFormat
-          , _Factors.Get(FactorSerialNumber)
-          , _Factors.Get(FactorDealerNumber)
-          , _Factors.Get(FactorTechNamePreferred)
-          , _Factors.Get(FactorTechNumber)
-          , _Factors.Get(FactorTechEmailAddress)
-          , _Factors.Get(FactorTicketUrl)
+          , HttpUtility.JavaScriptStringEncode(_Factors.Get(FactorSerialNumber))
+          , HttpUtility.JavaScriptStringEncode(_Factors.Get(FactorDealerNumber))
+          , HttpUtility.JavaScriptStringEncode(_Factors.Get(FactorTechNamePreferred))
+          , HttpUtility.JavaScriptStringEncode(_Factors.Get(FactorTechNumber))
+          , HttpUtility.JavaScriptStringEncode(_Factors.Get(FactorTechEmailAddress))
+          , HttpUtility.JavaScriptStringEncode(_Factors.Get(FactorTicketUrl))
         )
         , Encoding.UTF8
         , "application/json"
