@@ -1,4 +1,5 @@
 using System;
+using System.Data.SqlClient;
 using FentaVex.Stores;
 using Xunit;
 
@@ -16,9 +17,10 @@ namespace SelvaTor.Tests
         , factory.Make("", "", "", "Secret").ConnectionString
       );
       Assert.Equal(
-        "Persist Security Info=False;server=host\\sql;database=dealer;User ID=user;Password=Secret;"
+        "Persist Security Info=False;server=host\\sql;database=dealer;User ID=\"user\";Password=\"Secret\";"
         , factory.Make("HOST\\SQL", "Dealer", "User", "Secret").ConnectionString
       );
+      Assert.Equal("Pa;ss\"word", new SqlConnectionStringBuilder(factory.Make("HOST\\SQL", "Dealer", "User", "Pa;ss\"word").ConnectionString).Password);
     }
 
     [Fact]

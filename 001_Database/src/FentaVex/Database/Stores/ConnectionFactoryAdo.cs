@@ -12,7 +12,7 @@ namespace FentaVex.Stores
 
         const string AdoConnect = "Persist Security Info=False;server={0};database={1}";
         const string AdoConnectIntegrated = "Persist Security Info=False;server={0};database={1};Trusted_Connection=yes;Integrated Security=SSPI;";
-        const string AdoConnectTokenSecret = "Persist Security Info=False;server={0};database={1};User ID={2};Password={3};";
+        const string AdoConnectTokenSecret = "Persist Security Info=False;server={0};database={1};User ID=\"{2}\";Password=\"{3}\";";
 
         public IDbConnection Make(string hostAndInstance, string databaseName, string token, string secret)
         {
@@ -36,8 +36,8 @@ namespace FentaVex.Stores
                 string.Format(
                     adoTemplate
                     , adoHost.ToLower(), adoDatabase.ToLower()
-                    , adoToken.ToLower()
-                    , secret
+                    , adoToken.ToLower().Replace("\"", "\"\"")
+                    , secret?.Replace("\"", "\"\"")
                 )
             );
         }
