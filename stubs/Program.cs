@@ -19,8 +19,8 @@ app.Use(async (context, next) =>
   await next();
   Console.WriteLine($"https: {context.Request.Method} {context.Request.Path} {context.Response.StatusCode}");
 });
-DealerGatewayStandIn.Map(app, settings["DealerGatewayAuthKey"]!, settings["DealerGatewayAuthSecret"]!);
+var sql = new SqlServerStandIn(sqlFiles, settings["SqlUser"]!, settings["SqlPassword"]!);
+DealerGatewayStandIn.Map(app, settings["DealerGatewayAuthKey"]!, settings["DealerGatewayAuthSecret"]!, sql.HasTicket);
 RemoteTechAuthStandIn.Map(app, settings["RemoteTechApiKey"]!, settings["RemoteTechApiSecret"]!);
 
-var sql = new SqlServerStandIn(sqlFiles, settings["SqlUser"]!, settings["SqlPassword"]!);
 await await Task.WhenAny(sql.Run(), app.RunAsync());

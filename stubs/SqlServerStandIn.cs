@@ -189,6 +189,18 @@ class SqlServerStandIn
     return Encoding.Unicode.GetString(text.ToArray());
   }
 
+  // For the dealer gateway stand-in: whether the dealer's database holds a ticket of this number.
+  public bool HasTicket(string number)
+  {
+    lock (_Db)
+    {
+      using var cmd = _Db.CreateCommand();
+      cmd.CommandText = "select count(*) from SCCalls where CallNumber = $number";
+      cmd.Parameters.AddWithValue("$number", number);
+      return (long)cmd.ExecuteScalar()! > 0;
+    }
+  }
+
   private byte[] Execute(string sql, List<(string, object?)> ps, bool rpc)
   {
     Console.WriteLine($"sql: {sql.Trim()} [{string.Join(", ", ps.Select(p => $"{p.Item1}={p.Item2}"))}]");

@@ -29,6 +29,7 @@ namespace SelvaTor.Tests
       Assert.Equal("https://localhost/apis/v1/services/servicetickets/accounts/D100/tickets/T-1001", ticket.SelfUrl);
 
       Assert.False((await logic.Get("")).IsValid());
+      Assert.Equal("", (await logic.Get("T-9999")).SelfUrl);
     }
 
     [Fact]

@@ -55,7 +55,7 @@ namespace SelvaTor.Ticket
       HttpResponseMessage r
     )
     {
-      string[] contentLocations = r.Content.Headers.GetValues("Content-Location").ToArray();
+      string[] contentLocations = r.Content.Headers.TryGetValues("Content-Location", out var values) ? values.ToArray() : new string[0];
       return
         contentLocations.Any()
         && !string.IsNullOrEmpty(contentLocations[0])
@@ -88,9 +88,9 @@ namespace SelvaTor.Ticket
           return GetTicketRegistration(r);
         }
       }
-      catch (Exception e)
+      catch (Exception)
       {
-        return e.Message;
+        return string.Empty;
       }
     }
 
@@ -140,9 +140,9 @@ namespace SelvaTor.Ticket
           return GetTicketLocation(result);
         }
       }
-      catch (Exception e)
+      catch (Exception)
       {
-        return e.Message;
+        return string.Empty;
       }
     }
 
