@@ -1,6 +1,6 @@
 // Starts the stand-ins of stubs/ (not the real services); each file says what it stands in for.
 // Arguments: the SQL files to load, then the settings as --Name=value (or from the environment): SqlUser, SqlPassword,
-// CertificateFile, CertificateKeyFile (PEM, for HTTPS on 127.0.0.1:443), DealerGatewayAuthKey, DealerGatewayAuthSecret,
+// CertificateFile, CertificateKeyFile (PEM, for HTTPS on 127.0.0.1:443 and :8443), DealerGatewayAuthKey, DealerGatewayAuthSecret,
 // RemoteTechApiKey, RemoteTechApiSecret.
 using System.Net;
 using System.Security.Cryptography.X509Certificates;
@@ -9,9 +9,12 @@ var sqlFiles = args.Where(a => a.EndsWith(".sql")).ToArray();
 var builder = WebApplication.CreateBuilder(args.Except(sqlFiles).ToArray());
 var settings = builder.Configuration;
 builder.Logging.SetMinimumLevel(LogLevel.Warning);
-builder.WebHost.ConfigureKestrel(k => k.Listen(IPAddress.Loopback, 443, l => l.UseHttps(
-  X509Certificate2.CreateFromPemFile(settings["CertificateFile"]!, settings["CertificateKeyFile"])
-)));
+var certificate = X509Certificate2.CreateFromPemFile(settings["CertificateFile"]!, settings["CertificateKeyFile"]);
+builder.WebHost.ConfigureKestrel(k =>
+{
+  k.Listen(IPAddress.Loopback, 443, l => l.UseHttps(certificate));
+  k.Listen(IPAddress.Loopback, 8443, l => l.UseHttps(certificate));
+});
 
 var app = builder.Build();
 app.Use(async (context, next) =>

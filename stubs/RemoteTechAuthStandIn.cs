@@ -1,4 +1,5 @@
-// Remote-tech auth stand-in (stubs/, not the remote-tech service): the HTTPS route that CanonAuthClient posts to.
+// Remote-tech auth stand-in (stubs/, not the remote-tech service): the HTTPS route that CanonAuthClient posts to,
+// served on port 8443 only.
 // It checks the signed header against its API key and secret and answers a new token for the device.
 using System.Security.Cryptography;
 using System.Text;
@@ -25,6 +26,6 @@ static class RemoteTechAuthStandIn
         , snapshot_logo = $"https://{r.Host}/remote-tech/logos/{device}.png"
         , device_summary = new { device_name = device }
       });
-    });
+    }).RequireHost("*:8443");
   }
 }

@@ -23,19 +23,19 @@ namespace SelvaTor.Tests
     [Fact]
     public async Task AuthorizeRewritesTheTokenIntoTheAppUrl()
     {
-      var answer = await Client("https://localhost/remote-tech/authorize", "remote-secret").Authorize();
+      var answer = await Client("https://localhost:8443/remote-tech/authorize", "remote-secret").Authorize();
       var content = JObject.Parse(await answer.Item2.ReadAsStringAsync());
 
       Assert.Equal(HttpStatusCode.OK, answer.Item1);
-      Assert.StartsWith("https://localhost/remote/app?session=", (string)content["token"]);
-      Assert.True(((string)content["token"]).Length > "https://localhost/remote/app?session=".Length);
+      Assert.StartsWith("https://localhost:8443/remote/app?session=", (string)content["token"]);
+      Assert.True(((string)content["token"]).Length > "https://localhost:8443/remote/app?session=".Length);
       Assert.Equal("SN-AAA", (string)content["device_summary"]["device_name"]);
     }
 
     [Fact]
     public async Task AuthorizeHandsOnARefusalAndReportsAFailure()
     {
-      var refused = await Client("https://localhost/remote-tech/authorize", "wrong-secret").Authorize();
+      var refused = await Client("https://localhost:8443/remote-tech/authorize", "wrong-secret").Authorize();
       Assert.Equal(HttpStatusCode.Unauthorized, refused.Item1);
       Assert.Equal(@"{""message"":""not authorized: unknown key or bad signature""}", await refused.Item2.ReadAsStringAsync());
 

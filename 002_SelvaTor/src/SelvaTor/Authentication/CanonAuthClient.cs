@@ -81,7 +81,7 @@ namespace SelvaTor.Authentication
         );
         using (HttpClient client = new HttpClient())
         {
-          client.BaseAddress = BaseAddress(_AuthUri.Scheme, _AuthUri.Host);
+          client.BaseAddress = BaseAddress(_AuthUri.Scheme, _AuthUri.Host, _AuthUri.Port);
           client.DefaultRequestHeaders.Add("Authorization", h);
           HttpResponseMessage response = await client.PostAsync(_AuthUri.PathAndQuery, b);
 
@@ -121,12 +121,14 @@ namespace SelvaTor.Authentication
     private static Uri BaseAddress(
       string scheme
       , string host
+      , int port
     )
     {
       return new UriBuilder
       {
         Host = host
         , Scheme = scheme
+        , Port = port
       }.Uri;
     }
     private static string MakeAuthHeaderHttpBasicCanonHex(
@@ -212,6 +214,7 @@ namespace SelvaTor.Authentication
               {
                 Scheme = _AuthUri.Scheme
                 , Host = _AuthUri.Host
+                , Port = _AuthUri.Port
                 , Path = _Factors.Get(FactorAppPath)
                 , Query = _Factors.Get(FactorAppQuery)
               }.Uri + response.token
