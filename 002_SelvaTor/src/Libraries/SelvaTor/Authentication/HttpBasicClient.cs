@@ -14,16 +14,15 @@ namespace SelvaTor.Authentication
             if (user != null && user.Contains(":")) {
                 throw new ArgumentException("user value must not contain the character ':'");
             }
-            return AuthHttpBasic(new List<string> { user, pass }.ToArray());
+            return AuthHttpBasic(user, pass);
         }
 
         public Tuple<string, string> DeconstructHeader(string header) {
-            Tuple<string, string> x = SplitStringOn(header, ' ');
-            if (!"Basic".Equals(x.Item1)) {
-                throw new ArgumentException("expecting 'Basic' received: '" + x.Item1 + "'");
+            Tuple<string, string> parts = SplitStringOn(header, ' ');
+            if (!"Basic".Equals(parts.Item1)) {
+                throw new ArgumentException("expecting 'Basic' received: '" + parts.Item1 + "'");
             }
-            byte[] z = Convert.FromBase64String(x.Item2);
-            return SplitStringOn(Encoding.UTF8.GetString(z), ':', 2);
+            return SplitStringOn(Encoding.UTF8.GetString(Convert.FromBase64String(parts.Item2)), ':', 2);
         }
 
         private static string AuthHttp(Encoding e, string t, string s) {
