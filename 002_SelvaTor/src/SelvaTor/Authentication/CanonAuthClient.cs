@@ -141,8 +141,8 @@ namespace SelvaTor.Authentication
       using (HMACSHA512 hmAuth = new HMACSHA512(encoder.GetBytes(apiSecret)))
       {
         string nonce = UnixTime().ToString();
-        string key = AuthHttpBasicString(nonce, dealerCode);
-        byte[] hashOfNonceDealercode = hmAuth.ComputeHash(encoder.GetBytes(key));
+        string nonceDealercode = AuthHttpBasicString(nonce, dealerCode);
+        byte[] hashOfNonceDealercode = hmAuth.ComputeHash(encoder.GetBytes(nonceDealercode));
 
         return
           "rss_remote_tech "
